@@ -144,6 +144,9 @@ public class BlockMovement : MonoBehaviour
 
 			// Snaps the block to its grid position whether or not a move was made.
 			transform.position = Singleton<Grid>.Instance.GetBlockPosition (thisBlock);
+			if (Singleton<GameplayManager>.Instance.hintMode) {
+				Singleton<GameplayManager>.Instance.SetHint ();
+			}
 
 			//condition for opening door
 			if (indexBlock == 0) {
@@ -161,8 +164,8 @@ public class BlockMovement : MonoBehaviour
 	#endregion
 		
 		/// <summary>
-		/// Slides the key block right at 5 units per second for about one second, then finishes the
-		/// level.
+		/// Slides the key block out the way it left, right or (a vertical one) down, at 5 units per
+		/// second for about one second, then finishes the level.
 		/// </summary>
 		IEnumerator FinishAction (BlockOrientation orientation)
 	{
@@ -170,7 +173,7 @@ public class BlockMovement : MonoBehaviour
 		var CurDuration = 0.0f;
 		while (CurDuration < durationOfMove) {
 
-			this.gameObject.transform.position += Vector3.right*Time.deltaTime*5.0f;
+			this.gameObject.transform.position += (orientation == BlockOrientation.Horizontal ? Vector3.right : Vector3.down)*Time.deltaTime*5.0f;
 			CurDuration += Time.deltaTime;
 			
 

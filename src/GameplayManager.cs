@@ -318,9 +318,8 @@ public class GameplayManager : Singleton<GameplayManager>
 		var bestMoves = LevelManager.GetBestMoves (numberSelectLevel);
 		// ">=" means tying the best score also counts as a new record; the stored default of 999
 		// makes the first finish always a record.
+		newRecordText.SetActive (bestMoves >= totalMove);
 		if (bestMoves >= totalMove) {
-			
-			newRecordText.SetActive (true);
 			
 			bestMoves = totalMove;
 			LevelManager.SetBestMoves (numberSelectLevel, bestMoves);
@@ -361,6 +360,11 @@ public class GameplayManager : Singleton<GameplayManager>
 
 	void ClearLevel ()
 	{
+		// The arrow is taken off its block first, so it is not destroyed with it.
+		hintArrow.transform.SetParent (null);
+		hintArrow.SetActive (false);
+		hintMode = false;
+		blockPositionList.Clear ();
 		foreach (var item in gameObjs) {
 			Destroy (item);
 		}
@@ -379,15 +383,16 @@ public class GameplayManager : Singleton<GameplayManager>
 
 			Block newBlock;
 			Block oldBlock;
-			// Compares the board at step totalMove with the current one; the block found only in
-			// the solution board is the target position, and the block found only in the current
-			// board is the one to move.
-			var gameDif = boardSolution.BoardsStack.ToArray () [totalMove].blocks.Except (gameBoard.blocks);
+			// Compares the board after step totalMove (the last one at most) with the current one;
+			// the block found only in the solution board is the target position, and the block
+			// found only in the current board is the one to move.
+			var nextBoard = boardSolution.BoardsStack.ToArray () [Mathf.Min (totalMove + 1, boardSolution.MoveCount)];
+			var gameDif = nextBoard.blocks.Except (gameBoard.blocks);
 			if (gameDif.Count () > 0) {
 				newBlock = gameDif.ElementAt (0);
 				print (newBlock);
 				
-				oldBlock = gameBoard.blocks.Except (boardSolution.BoardsStack.ToArray () [totalMove].blocks).ElementAt (0);
+				oldBlock = gameBoard.blocks.Except (nextBoard.blocks).ElementAt (0);
 				SetHintObjArrows (newBlock, oldBlock);
 			}
 		} else {
@@ -410,6 +415,7 @@ public class GameplayManager : Singleton<GameplayManager>
 			thisHintObj.GetComponent<BlockMovement> ().isthiscurrHintObj = true;
 			hintArrow.transform.position = thisHintObj.GetComponent<Renderer> ().bounds.center;
 			hintArrow.transform.parent = null;
+			hintArrow.SetActive (true);
 			if (_newBlock.Orientation == BlockOrientation.Horizontal) {
 				if (Singleton<Grid>.Instance.GetBlockPosition (_newBlock).x > Singleton<Grid>.Instance.GetBlockPosition (_oldBlock).x) {
 					hintArrow.transform.localRotation = Quaternion.Euler (Vector3.zero);

@@ -32,8 +32,6 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
 	private float GetVolumeMusic ()
 	{
-		// The on volume is 0.6, so the check in FadeOut for volume at or above 1 is never true for
-		// this source.
 		return (PlayerPrefsX.GetBool ("musicOn",true)) ? 0.6f : 0;
 	}
 
@@ -65,7 +63,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     public void FadeOut()
     {
-        if (currentAudoSourceMusic.volume >= 1 && !PlayerPrefsX.GetBool("musicOn", true))
+        if (currentAudoSourceMusic.volume > 0 && !PlayerPrefsX.GetBool("musicOn", true))
         {
             StartCoroutine(FadeAudio(1, Fade.Out));
         }
@@ -76,7 +74,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     IEnumerator FadeAudio(float time, Fade fadeType)
     {
-        float start = (fadeType == Fade.In) ? 0 : GetVolumeMusic();
+        float start = (fadeType == Fade.In) ? 0 : currentAudoSourceMusic.volume;
         
         float end = (fadeType == Fade.In) ? GetVolumeMusic() : 0;
         float i = 0.0f;

@@ -66,7 +66,7 @@ public class Puzzle
 			Board = initial,
 			MoveCount = 0,
 			PreviousMove = null,
-			KnownBoards = new HashSet<Board> ()
+			KnownBoards = new HashSet<Board> { initial }
 		}); // add start board to queue
 		// Breadth-first order means the first solved board taken from the queue is reached in the
 		// fewest moves.
@@ -95,7 +95,7 @@ public class Puzzle
 			// one BoardMove contains Board state, Count of moves, link on previous board state, list of board states
 			List<Board> checkDuplicityBoards = new List<Board> ();
 			foreach (var newBoard in moves) { // we are checking new possible move one by one
-				if (checkDuplicityBoards.Contains (newBoard)) // if we are in previously board state, skip
+				if (checkDuplicityBoards.Contains (newBoard) || !current.KnownBoards.Add (newBoard)) // if we are in previously board state, skip
 					continue;
 				else
 					checkDuplicityBoards.Add (newBoard);
@@ -103,6 +103,7 @@ public class Puzzle
 					Board = newBoard,
 					MoveCount = current.MoveCount + 1,
 					PreviousMove = current,
+					KnownBoards = current.KnownBoards
 				}); // add new possible move
 			}
 		}
