@@ -26,7 +26,7 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint (Vector3 p) => new Vector3 (((p.x - transform.position.x) / HalfWidth + 1) / 2 * Screen.width, ((p.y - transform.position.y) / orthographicSize + 1) / 2 * Screen.height);
 
 		// An orthographic ray points straight into the screen: its direction has no 2D part.
-		public Ray ScreenPointToRay (Vector3 p) => new Ray (ViewportToWorldPoint (new Vector3 ((float)p.x / Screen.width, (float)p.y / Screen.height)), new Vector3 (0, 0, 1));
+		public Ray ScreenPointToRay (Vector3 p) => new Ray (ViewportToWorldPoint (new Vector3 (p.x / Screen.width, p.y / Screen.height)), new Vector3 (0, 0, 1));
 	}
 
 	public struct Ray
@@ -46,9 +46,9 @@ namespace UnityEngine
 		public float pixelsPerUnit = 100;
 	}
 
-	public class Renderer : Component
+	public abstract class Renderer : Component
 	{
-		public virtual Bounds bounds => new Bounds (transform.position, Vector3.zero);
+		public abstract Bounds bounds { get; }
 	}
 
 	public class SpriteRenderer : Renderer
