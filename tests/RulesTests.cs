@@ -45,13 +45,20 @@ public class RulesTests : SceneTests
 	}
 
 	[Fact]
-	public async Task TheSolverFindsTheShortestSolution ()
+	public async Task TheSolverFindsTheShortestSolutionAndEndsWhereThereIsNone ()
 	{
 		Player.Run ("tap Lvl. 4");
-		var search = Task.Run (() => Puzzle.FindSolutionBFS (Game.gameBoard));
-		Assert.Same (search, await Task.WhenAny (search, Task.Delay (TimeSpan.FromSeconds (30))));
-		BoardSolution solution = await search;
+		async Task<BoardSolution> Solve (Board board)
+		{
+			var search = Task.Run (() => Puzzle.FindSolutionBFS (board));
+			Assert.Same (search, await Task.WhenAny (search, Task.Delay (TimeSpan.FromSeconds (10))));
+			return await search;
+		}
+		BoardSolution solution = await Solve (Game.gameBoard);
 		Assert.Equal (9, solution.MoveCount);
 		Assert.Equal (10, solution.BoardsStack.Count);
+		// Block 2 stands for good between the key block and the exit, while the others slide to and fro.
+		Block[] stuck = Parse ("1;2;3\n0;0;0;0;0;0;\n0;0;0;0;0;0;\n1;1;0;0;2;2;\n0;0;0;0;0;0;\n3;0;0;0;0;0;\n3;0;0;0;0;0;\n");
+		Assert.Equal (-1, (await Solve (new Board (stuck, 6, 6, null))).MoveCount);
 	}
 }
