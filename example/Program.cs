@@ -108,7 +108,7 @@ public static class Player
 	static void Drag (int col, int row, int dx, int dy)
 	{
 		Grid grid = Singleton<Grid>.Instance;
-		var cell = new Vector3 (grid.startPostion.x + (col + 0.5f) * grid.cellsSize.x, grid.startPostion.y - (row + 0.5f) * grid.cellsSize.y);
+		var cell = new Vector3 (grid.startPosition.x + (col + 0.5f) * grid.cellsSize.x, grid.startPosition.y - (row + 0.5f) * grid.cellsSize.y);
 		Vector2 finger = Camera.main.WorldToScreenPoint (cell);
 		Collider2D under = Physics2D.Raycast (cell, Vector2.zero).collider;
 		EasyTouch.FingerDown (finger);
@@ -165,8 +165,8 @@ public static class Player
 		for (int i = 0; i < game.mapContainer.transform.childCount; i++) {
 			Transform block = game.mapContainer.transform.GetChild (i);
 			Bounds bounds = block.GetComponent<Renderer> ().bounds;
-			int col = Mathf.RoundToInt ((block.position.x - grid.startPostion.x) / grid.cellsSize.x);
-			int row = Mathf.RoundToInt ((grid.startPostion.y - block.position.y) / grid.cellsSize.y);
+			int col = Mathf.RoundToInt ((block.position.x - grid.startPosition.x) / grid.cellsSize.x);
+			int row = Mathf.RoundToInt ((grid.startPosition.y - block.position.y) / grid.cellsSize.y);
 			for (int c = 0; c < Mathf.RoundToInt (bounds.size.x / grid.cellsSize.x); c++) {
 				for (int r = 0; r < Mathf.RoundToInt (bounds.size.y / grid.cellsSize.y); r++) {
 					if (row + r >= 0 && row + r < 6 && col + c >= 0 && col + c < 6)

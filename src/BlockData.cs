@@ -16,7 +16,7 @@ public class BlockData
 
 	public override string ToString ()
 	{
-		return "index:" + index + "|block" + block.ToString () + "|countTotalMoc3es:" + countTotalMoves;
+		return "index:" + index + "|block" + block.ToString () + "|countTotalMoves:" + countTotalMoves;
 	}
 
 }

@@ -113,15 +113,15 @@ public class BlockMovement : MonoBehaviour
 			int index = 0;
 			if (thisBlock.Orientation == BlockOrientation.Horizontal) {
 				var startX = startPos.x;
-				var dropedX = transform.position.x;
+				var droppedX = transform.position.x;
 				// The dragged distance is rounded to whole cells; for example, 2.6 units at a cell
 				// width of 1.3 gives 2.
-				var col = Mathf.RoundToInt (Mathf.Abs (startX - dropedX) / Singleton<Grid>.Instance.cellsSize.x);
+				var col = Mathf.RoundToInt (Mathf.Abs (startX - droppedX) / Singleton<Grid>.Instance.cellsSize.x);
 				index = Mathf.Clamp (col, 0, Singleton<GameplayManager>.Instance.gameBoard.width - 1);
 			} else {
 				var startY = startPos.y;
-				var dropedY = transform.position.y;
-				var row = Mathf.RoundToInt (Mathf.Abs (startY - dropedY) / Singleton<Grid>.Instance.cellsSize.y);
+				var droppedY = transform.position.y;
+				var row = Mathf.RoundToInt (Mathf.Abs (startY - droppedY) / Singleton<Grid>.Instance.cellsSize.y);
 				index = Mathf.Clamp (row, 0, Singleton<GameplayManager>.Instance.gameBoard.height - 1);
 			}
 

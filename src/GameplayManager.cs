@@ -263,7 +263,7 @@ public class GameplayManager : Singleton<GameplayManager>
 				BlockMovement tempMovement = newObj.AddComponent<BlockMovement> ();
 				tempMovement.thisBlock = board.blocks [i];
 				tempMovement.indexBlock = i;
-				tempMovement.startPos = Singleton<Grid>.Instance.startPostion;
+				tempMovement.startPos = Singleton<Grid>.Instance.startPosition;
 			}
 			gameObjs [i] = newObj;
 		}

@@ -20,7 +20,7 @@ public class Grid : Singleton<Grid>
 	public Vector2 cellsSize = Vector2.zero;
 
 	[HideInInspector]
-	public Vector3 startPostion;
+	public Vector3 startPosition;
 	
 	Vector3 endPosition;
 	[HideInInspector]
@@ -34,12 +34,12 @@ public class Grid : Singleton<Grid>
 		
 		
 		
-		startPostion = new Vector2 (topLeft.x + offsetTopLeft.x, topLeft.y - offsetTopLeft.y);
+		startPosition = new Vector2 (topLeft.x + offsetTopLeft.x, topLeft.y - offsetTopLeft.y);
 		endPosition = new Vector2 (bottomRight.x - offsetBottomRight.x, bottomRight.y + offsetBottomRight.y);
 		
 		
-		float distanceX = Vector2.Distance (new Vector2 (startPostion.x, startPostion.y), new Vector2 (endPosition.x, startPostion.y));
-		float distanceY = Vector2.Distance (new Vector2 (startPostion.x, startPostion.y), new Vector2 (startPostion.x, endPosition.y));
+		float distanceX = Vector2.Distance (new Vector2 (startPosition.x, startPosition.y), new Vector2 (endPosition.x, startPosition.y));
+		float distanceY = Vector2.Distance (new Vector2 (startPosition.x, startPosition.y), new Vector2 (startPosition.x, endPosition.y));
 		
 		// Cell size is the usable area divided by the grid count. With a 6x6 grid and 9 units of
 		// width, each cell is 1.5 units wide.
@@ -49,7 +49,7 @@ public class Grid : Singleton<Grid>
 	public Vector3 GetBlockPosition (Block block)
 	{
 		// Rows grow downward, so the row offset is subtracted from the top-left y.
-		return new Vector3 (startPostion.x + block.Column * cellsSize.x, startPostion.y - block.Row * cellsSize.y, 0);
+		return new Vector3 (startPosition.x + block.Column * cellsSize.x, startPosition.y - block.Row * cellsSize.y, 0);
 	}
 
 	public Vector3 GetBlockScale (Block block, Sprite blockSpritePart)
@@ -80,12 +80,12 @@ public class Grid : Singleton<Grid>
 		
 		
 		
-		startPostion = new Vector2 (topLeft.x + offsetTopLeft.x, topLeft.y - offsetTopLeft.y);
+		startPosition = new Vector2 (topLeft.x + offsetTopLeft.x, topLeft.y - offsetTopLeft.y);
 		endPosition = new Vector2 (bottomRight.x - offsetBottomRight.x, bottomRight.y + offsetBottomRight.y);
 		
 		
-		float distanceX = Vector2.Distance (new Vector2 (startPostion.x, startPostion.y), new Vector2 (endPosition.x, startPostion.y));
-		float distanceY = Vector2.Distance (new Vector2 (startPostion.x, startPostion.y), new Vector2 (startPostion.x, endPosition.y));
+		float distanceX = Vector2.Distance (new Vector2 (startPosition.x, startPosition.y), new Vector2 (endPosition.x, startPosition.y));
+		float distanceY = Vector2.Distance (new Vector2 (startPosition.x, startPosition.y), new Vector2 (startPosition.x, endPosition.y));
 		
 		cellsSize = new Vector2 (distanceX / sizeGrid.x, distanceY / sizeGrid.y);
 		
@@ -93,12 +93,12 @@ public class Grid : Singleton<Grid>
 		Gizmos.color = color;
 		
 		for (int x = 0; x <= sizeGrid.x; x++) {
-			Gizmos.DrawLine (new Vector3 (startPostion.x + x * cellsSize.x, startPostion.y), new Vector3 (startPostion.x + x * cellsSize.x, startPostion.y - sizeGrid.y * cellsSize.y));
+			Gizmos.DrawLine (new Vector3 (startPosition.x + x * cellsSize.x, startPosition.y), new Vector3 (startPosition.x + x * cellsSize.x, startPosition.y - sizeGrid.y * cellsSize.y));
 		}
 		
 		
 		for (int y = 0; y <= sizeGrid.y; y++) {
-			Gizmos.DrawLine (new Vector3 (startPostion.x, startPostion.y - y * cellsSize.y), new Vector3 (startPostion.x + sizeGrid.x * cellsSize.x, startPostion.y - y * cellsSize.y));
+			Gizmos.DrawLine (new Vector3 (startPosition.x, startPosition.y - y * cellsSize.y), new Vector3 (startPosition.x + sizeGrid.x * cellsSize.x, startPosition.y - y * cellsSize.y));
 		}
 		
 

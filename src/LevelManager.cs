@@ -8,7 +8,7 @@ public class LevelManager : Singleton<LevelManager>
 {
 
 
-	public static char DELIMTER_FIELD = ';';
+	public static char DELIMITER_FIELD = ';';
 
 	public GameObject levelItemPrefab;
 	public Transform containterLevelItems;
@@ -68,14 +68,14 @@ public class LevelManager : Singleton<LevelManager>
 		string[] lines = csvText.Split ('\n');
 		
 		levelData.stars = new int[]{ 
-			int.Parse (lines [0].Split (DELIMTER_FIELD) [0]),
-			int.Parse (lines [0].Split (DELIMTER_FIELD) [1]),
-			int.Parse (lines [0].Split (DELIMTER_FIELD) [2])
+			int.Parse (lines [0].Split (DELIMITER_FIELD) [0]),
+			int.Parse (lines [0].Split (DELIMITER_FIELD) [1]),
+			int.Parse (lines [0].Split (DELIMITER_FIELD) [2])
 		};
 		
 		int maxCount = 0;
 		for (int i = 1; i < lines.Length - 1; i++) {
-			string[] cells = lines [i].Split (DELIMTER_FIELD);
+			string[] cells = lines [i].Split (DELIMITER_FIELD);
 			
 			maxCount = Mathf.Max (maxCount, cells.Length - 1);
 		}
@@ -86,7 +86,7 @@ public class LevelManager : Singleton<LevelManager>
 		
 		for (int i = 0; i < lineWithoutStars.Length; i++) {
 			
-			string[] cells = lineWithoutStars [i].Split (DELIMTER_FIELD);
+			string[] cells = lineWithoutStars [i].Split (DELIMITER_FIELD);
 			
 			
 			for (int j = 0; j < cells.Length; j++) {

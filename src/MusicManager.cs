@@ -8,7 +8,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     AudioSource m_audioSourceMain;
 
-    AudioSource currentAudoSourceMusic;
+    AudioSource currentAudioSourceMusic;
 
     protected override void Awake()
     {
@@ -17,7 +17,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
         m_audioSourceMain = SoundManager.NewAudioSource(gameObject, "Music", 500, 500, 0.6f,
             MyUtils.GetRandomElement(SingletonPrefab<GameConstructor>.Instance.musicMain), true, true, true, false);
         m_audioSourceMain.enabled = true;
-        SeMainMusic();
+        SetMainMusic();
     }
 
     
@@ -26,8 +26,8 @@ public class MusicManager : SingletonPrefab<MusicManager>
     {
         // ignoreListenerVolume keeps music separate from the sound toggle, which mutes through
         // AudioListener.volume.
-        currentAudoSourceMusic.ignoreListenerVolume = true;
-        currentAudoSourceMusic.volume = GetVolumeMusic();
+        currentAudioSourceMusic.ignoreListenerVolume = true;
+        currentAudioSourceMusic.volume = GetVolumeMusic();
     }
 
 	private float GetVolumeMusic ()
@@ -35,10 +35,10 @@ public class MusicManager : SingletonPrefab<MusicManager>
 		return (PlayerPrefsX.GetBool ("musicOn",true)) ? 0.6f : 0;
 	}
 
-    public void SeMainMusic()
+    public void SetMainMusic()
     {
-        currentAudoSourceMusic = m_audioSourceMain;
-        currentAudoSourceMusic.enabled = true;
+        currentAudioSourceMusic = m_audioSourceMain;
+        currentAudioSourceMusic.enabled = true;
         UpdateMusicStatus();
 
     }
@@ -55,7 +55,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     public void FadeIn()
     {
-        if (currentAudoSourceMusic.volume <= 0 && PlayerPrefsX.GetBool("musicOn", true))
+        if (currentAudioSourceMusic.volume <= 0 && PlayerPrefsX.GetBool("musicOn", true))
         {
             StartCoroutine(FadeAudio(1, Fade.In));
         }
@@ -63,7 +63,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     public void FadeOut()
     {
-        if (currentAudoSourceMusic.volume > 0 && !PlayerPrefsX.GetBool("musicOn", true))
+        if (currentAudioSourceMusic.volume > 0 && !PlayerPrefsX.GetBool("musicOn", true))
         {
             StartCoroutine(FadeAudio(1, Fade.Out));
         }
@@ -74,7 +74,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
 
     IEnumerator FadeAudio(float time, Fade fadeType)
     {
-        float start = (fadeType == Fade.In) ? 0 : currentAudoSourceMusic.volume;
+        float start = (fadeType == Fade.In) ? 0 : currentAudioSourceMusic.volume;
         
         float end = (fadeType == Fade.In) ? GetVolumeMusic() : 0;
         float i = 0.0f;
@@ -84,7 +84,7 @@ public class MusicManager : SingletonPrefab<MusicManager>
         while (i <= 1.0f)
         {
             i += step * Time.deltaTime;
-            currentAudoSourceMusic.volume = Mathf.Lerp(start, end, i);
+            currentAudioSourceMusic.volume = Mathf.Lerp(start, end, i);
             yield return new WaitForSeconds(step * Time.deltaTime);
         }
     }
