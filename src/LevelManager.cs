@@ -54,9 +54,9 @@ public class LevelManager : Singleton<LevelManager>
 
 	public static LevelData LoadLevel (Difficulty currentDifficulty, int  indexLevel)
 	{
-		var txts = Resources.Load (currentDifficulty + "/" + indexLevel) as TextAsset;
+		var textAsset = Resources.Load (currentDifficulty + "/" + indexLevel) as TextAsset;
 		
-		var levelData = Singleton<LevelManager>.Instance.SplitCsvGrid (txts.text);
+		var levelData = Singleton<LevelManager>.Instance.SplitCsvGrid (textAsset.text);
 		
 		return levelData;
 	}
@@ -125,22 +125,22 @@ public class LevelManager : Singleton<LevelManager>
 
 	Block GetBlockByTileIndex (int[,] grid, int indexTile)
 	{
-		HashSet<int[]> tempArr = new HashSet<int[]> (); 
+		HashSet<int[]> tileCells = new HashSet<int[]> (); 
 
 		for (int i = 0; i < grid.GetLength (0); i++) {
 			for (int j = 0; j < grid.GetLength (1); j++) {
 				if (grid [i, j] == indexTile) {
-					tempArr.Add (new int[]{ i, j }); 
+					tileCells.Add (new int[]{ i, j }); 
 				}
 			}
 		} 
 
 		Block newBlockFromMatrix = new Block ();
 		newBlockFromMatrix.Id = indexTile;
-		newBlockFromMatrix.Row = tempArr.ElementAt (0) [0];
-		newBlockFromMatrix.Column = tempArr.ElementAt (0) [1];
-		newBlockFromMatrix.Length = tempArr.ToArray ().Length;
-		newBlockFromMatrix.Orientation = tempArr.ElementAt (0) [0] == tempArr.ElementAt (tempArr.Count - 1) [0] ? BlockOrientation.Horizontal : BlockOrientation.Vertical; 
+		newBlockFromMatrix.Row = tileCells.ElementAt (0) [0];
+		newBlockFromMatrix.Column = tileCells.ElementAt (0) [1];
+		newBlockFromMatrix.Length = tileCells.ToArray ().Length;
+		newBlockFromMatrix.Orientation = tileCells.ElementAt (0) [0] == tileCells.ElementAt (tileCells.Count - 1) [0] ? BlockOrientation.Horizontal : BlockOrientation.Vertical; 
 		
 		return newBlockFromMatrix;
 	}
