@@ -65,7 +65,7 @@ public class BlockMovement : MonoBehaviour
 		if (hit.collider != null) {
 	
 			if (hit.collider.CompareTag ("Block")) {
-				if (hit.collider.gameObject == transform.gameObject) {
+				if (hit.collider.gameObject == gameObject) {
 					SwipeStart = true;
 					// Example: 2 free cells to the left, a cell width of 1.5 and x at 4 give a
 					// Left limit of 1.
@@ -173,7 +173,7 @@ public class BlockMovement : MonoBehaviour
 		var CurDuration = 0.0f;
 		while (CurDuration < durationOfMove) {
 
-			this.gameObject.transform.position += (orientation == BlockOrientation.Horizontal ? Vector3.right : Vector3.down)*Time.deltaTime*5.0f;
+			transform.position += (orientation == BlockOrientation.Horizontal ? Vector3.right : Vector3.down)*Time.deltaTime*5.0f;
 			CurDuration += Time.deltaTime;
 			
 

@@ -19,7 +19,7 @@ public class LevelManager : Singleton<LevelManager>
 
 		
 		for (int i = 0; i < totalLevel; i++) {
-			var obj = Instantiate (levelItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			var obj = Instantiate (levelItemPrefab, Vector3.zero, Quaternion.identity);
 			obj.GetComponent<LevelItemPrefab> ().UpdateInfo (i + 1, containterLevelItems);
 		}
 
@@ -56,9 +56,7 @@ public class LevelManager : Singleton<LevelManager>
 	{
 		var textAsset = Resources.Load (currentDifficulty + "/" + indexLevel) as TextAsset;
 		
-		var levelData = Singleton<LevelManager>.Instance.SplitCsvGrid (textAsset.text);
-		
-		return levelData;
+		return Singleton<LevelManager>.Instance.SplitCsvGrid (textAsset.text);
 	}
 
 	public LevelData SplitCsvGrid (string csvText)
@@ -120,7 +118,7 @@ public class LevelManager : Singleton<LevelManager>
 		}
 		
 
-		return blockDictionary.Values.ToList ().OrderBy (o => o.Id).ToArray ();
+		return blockDictionary.Values.OrderBy (o => o.Id).ToArray ();
 	}
 
 	Block GetBlockByTileIndex (int[,] grid, int indexTile)
@@ -139,7 +137,7 @@ public class LevelManager : Singleton<LevelManager>
 		newBlockFromMatrix.Id = indexTile;
 		newBlockFromMatrix.Row = tileCells.ElementAt (0) [0];
 		newBlockFromMatrix.Column = tileCells.ElementAt (0) [1];
-		newBlockFromMatrix.Length = tileCells.ToArray ().Length;
+		newBlockFromMatrix.Length = tileCells.Count;
 		newBlockFromMatrix.Orientation = tileCells.ElementAt (0) [0] == tileCells.ElementAt (tileCells.Count - 1) [0] ? BlockOrientation.Horizontal : BlockOrientation.Vertical; 
 		
 		return newBlockFromMatrix;

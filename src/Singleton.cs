@@ -34,7 +34,7 @@ public abstract class SingletonPrefab<T> : MonoBehaviour where T : MonoBehaviour
         {
             if (instance == null)
             {
-				instance = (T)FindObjectOfType(typeof(T)) as T;
+				instance = FindObjectOfType<T>();
                 
                 if (instance == null)
                 {
